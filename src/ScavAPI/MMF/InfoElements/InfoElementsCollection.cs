@@ -231,8 +231,20 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
         /// <returns>true if file successfully saved, false if not</returns>
         public bool Save(string sFileName)
         {
-            // Nothing is written; this always reports success.
-            return true;
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                XmlNode root = doc.AppendChild(doc.CreateElement("VRSEConfig"));
+                if(!Save(root, doc))
+                    return false;
+
+                doc.Save(sFileName);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -243,8 +255,22 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
         /// <returns>true if file successfully saved, false if not</returns>
         public bool Save(XmlNode _node, XmlDocument _doc)
         {
-            // Nothing is written to the node; this always reports success.
-            return true;
+            try
+            {
+                // Each element is written back as the item it was loaded from.
+                XmlElement itemNode = _doc.CreateElement("Items");
+                itemNode.SetAttribute("Version", m_sVersion);
+                for(int i=0; i<Count; i++)
+                {
+                    itemNode.AppendChild(_doc.ImportNode(this[i].Node, true));
+                }
+                _node.AppendChild(itemNode);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
 	}
 }
