@@ -32,28 +32,25 @@ namespace SelveVia.ScavAPI.Common
 		public static DescriptorPath Create(string sGroup, string sNamespace, string sTerm)
 		{
 			DescriptorPath path = new DescriptorPath();
-			path.MetadataGroup = sGroup;
-			path.MetadataNamespace = sNamespace;
-			path.Term = sTerm;
+			path.m_sGroup = (sGroup == null) ? "" : sGroup;
+			path.m_sNamespace = (sNamespace == null) ? "" : sNamespace;
+			path.m_sTerm = (sTerm == null) ? "" : sTerm;
 			return path;
 		}
 
 		public string MetadataGroup
 		{
 			get { return m_sGroup; }
-			set { m_sGroup = (value == null) ? "" : value; }
 		}
 
 		public string MetadataNamespace
 		{
 			get { return m_sNamespace; }
-			set { m_sNamespace = (value == null) ? "" : value; }
 		}
 
 		public string Term
 		{
 			get { return m_sTerm; }
-			set { m_sTerm = (value == null) ? "" : value; }
 		}
 
 		/// <summary>

@@ -33,24 +33,20 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
 	public class InfoElement
 	{
 		/// <summary>
-		/// Code of an info element and the type of its result
+		/// Details of an info element's parse code
 		/// </summary>
 		public class CodeDetails
 		{
-			private string m_sCode;
 			private EType m_ResultType;
 
-			internal CodeDetails(string sCode, EType resultType)
+			internal CodeDetails(EType resultType)
 			{
-				m_sCode = sCode;
 				m_ResultType = resultType;
 			}
 
-			public string Code
-			{
-				get { return m_sCode; }
-			}
-
+			/// <summary>
+			/// Type of the code's result
+			/// </summary>
 			public EType ResultType
 			{
 				get { return m_ResultType; }
@@ -95,7 +91,7 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
 
 			XmlNode parseCode = _node["ParseCode"];
 			EType resultType = (EType)Enum.Parse(typeof(EType), parseCode.Attributes["ResultType"].Value.Trim(), true);
-			m_ParseCodeDetails = new CodeDetails(parseCode.InnerText, resultType);
+			m_ParseCodeDetails = new CodeDetails(resultType);
 			m_ParseCode = Compile(parseCode.InnerText);
 
 			XmlNode updateCode = _node["UpdateCode"];
