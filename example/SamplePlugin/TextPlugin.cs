@@ -13,7 +13,7 @@ namespace SamplePlugin
 	/// </summary>
 	public class TextPlugin : IPluginInitializeEx
 	{
-		public static readonly Guid PluginGuid = new Guid("1a01a493-885c-446d-8c5c-2ca111446aa2");
+		public const string PluginGuid = "{1A01A493-885C-446D-8C5C-2CA111446AA2}";
 
 		// The host creates the initializer and the contributor as separate instances, so the
 		// parameters are shared through this field.
@@ -28,7 +28,7 @@ namespace SamplePlugin
 		{
 			s_Params = _params;
 			pluginInfo = new PluginInfo();
-			pluginInfo.guid = PluginGuid.ToString();
+			pluginInfo.guid = PluginGuid;
 			pluginInfo.descriptorPaths.Add(DescriptorPath.Create("Text", "*", "*"));
 			PluginLog.Write("SamplePlugin initialized");
 		}

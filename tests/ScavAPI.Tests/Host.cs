@@ -21,7 +21,11 @@ namespace SelveVia.ScavAPI.Tests
 		public static void Reset()
 		{
 			while(PluginsCollection.This.Count > 0)
-				PluginsCollection.This[0].Dispose();
+			{
+				PluginAssembly pa = PluginsCollection.This[0];
+				PluginsCollection.This.Remove(0);
+				pa.Dispose();
+			}
 
 			PluginsCollection.This.AutoSelectPlugin = true;
 			PluginsCollection.This.OnPluginSelect = null;

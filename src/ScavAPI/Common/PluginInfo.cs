@@ -1,3 +1,5 @@
+using System;
+
 namespace SelveVia.ScavAPI.Common
 {
 	/// <summary>
@@ -5,10 +7,17 @@ namespace SelveVia.ScavAPI.Common
 	/// </summary>
 	public class PluginInfo
 	{
+		private string m_sGuid = "";
+
 		/// <summary>
-		/// Plug-in guid in Guid.ToString() form
+		/// Plug-in guid, kept in Guid.ToString() form whatever form it is given in, so that it
+		/// matches the names PluginsCollection looks up by Guid
 		/// </summary>
-		public string guid = "";
+		public string guid
+		{
+			get { return m_sGuid; }
+			set { m_sGuid = new Guid(value).ToString(); }
+		}
 
 		/// <summary>
 		/// Descriptors the plug-in handles
