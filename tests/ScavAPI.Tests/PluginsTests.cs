@@ -89,6 +89,11 @@ namespace SelveVia.ScavAPI.Tests
 			Assert.Equal(new[] { pa }, plugins.GetListOfAcceptablePlugins(Host.SampleText()));
 			Assert.Empty(plugins.GetListOfAcceptablePlugins(sPlain));
 
+			// Choosing closes the file it opened, so the next call reads it anew.
+			File.WriteAllLines(sPlain, new[] { "Text/Doc/Title=Report" });
+			Assert.Equal("Report", pa.ParseMetadata(sPlain)[0].Value);
+			File.WriteAllLines(sPlain, new[] { "no metadata here" });
+
 			plugins.AutoSelectPlugin = false;
 			Assert.Equal(new[] { pa }, plugins.GetListOfAcceptablePlugins("any.doc"));
 			pa.Extensions.FromString("*.TXT");
@@ -142,9 +147,13 @@ namespace SelveVia.ScavAPI.Tests
 			Assert.True(PluginsCollection.This.UpdateMetadata(sFileName, update));
 			Assert.True(PluginsCollection.This.ShouldCommit);
 			Assert.Equal("Text/Doc/Title=Annual report", File.ReadAllLines(sFileName)[0]);
+			// A second update before the commit keeps the first one's changes.
+			RawSourceCollectionEx second = new RawSourceCollectionEx();
+			second.Add(new RawSourceElementEx("Text", "Doc", "Author", false, "John Doe", EType.String));
+			Assert.True(PluginsCollection.This.UpdateMetadata(sFileName, second));
 			Assert.True(PluginsCollection.This.Commit());
 
-			Assert.Equal(new[] { "Text/Doc/Title=Summary", "Text/Doc/Author=Jane Roe", "Text/Doc/Created=2024-03-15" }, File.ReadAllLines(sFileName));
+			Assert.Equal(new[] { "Text/Doc/Title=Summary", "Text/Doc/Author=John Doe", "Text/Doc/Created=2024-03-15" }, File.ReadAllLines(sFileName));
 		}
 
 		[Fact]

@@ -468,6 +468,7 @@ namespace SelveVia.ScavAPI.MMF
 		internal Boolean IsMetadataExists(String sFileName)
 		{
 			IAbstractSource source = null;
+			IAbstractSource sourceBefore = m_Source;
 			try
 			{
 				source = this.GetSource(sFileName);
@@ -486,9 +487,13 @@ namespace SelveVia.ScavAPI.MMF
 			}
 			finally
 			{
-				// This disposes the shared source, so the next GetSource call must reopen the
-				// file.
-				if (source != null) source.Dispose();
+				// A source this call opened is disposed and dropped, so the next GetSource call
+				// reopens the file. One that was open before stays, with its pending changes.
+				if (source != null && source != sourceBefore)
+				{
+					source.Dispose();
+					m_Source = null;
+				}
 			}
 		}
 		/// <summary>
