@@ -56,11 +56,12 @@ namespace SelveVia.ScavAPI.Tests
 		public void ConfigSetsModeExtensionsAndParams()
 		{
 			Host.Reset();
-			string sExtended = Host.File(".xml", "<Config><Params><Ext>a</Ext><Ext>b</Ext><Ext>c</Ext></Params></Config>");
+			// The extended config's Separator overrides the one before it; a name repeated within one Params is a list.
+			string sExtended = Host.File(".xml", "<Config><Params><Separator>:</Separator><Ext>a</Ext><Ext>b</Ext><Ext>c</Ext></Params></Config>");
 			string sConfig = Host.File(".xml",
 				"<Config><Plugins SelectionMode=\"Extension\"><Item><Title>Text</Title>",
 				"<Path>" + Host.PluginFile + "</Path><Extensions>*.txt;*.text</Extensions>",
-				"<Params ExtendedConfig=\"" + sExtended + "\"><Separator>:</Separator></Params>",
+				"<Params ExtendedConfig=\"" + sExtended + "\"><Separator>;</Separator></Params>",
 				"</Item></Plugins></Config>");
 
 			Assert.True(PluginsCollection.This.LoadFromConfig(sConfig));

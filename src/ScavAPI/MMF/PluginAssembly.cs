@@ -255,6 +255,7 @@ namespace SelveVia.ScavAPI.MMF
 			{
 				PluginParams _pluginParams = this.Params;
 				if (_pluginParams == null) _pluginParams = new PluginParams();
+				System.Collections.ArrayList alNodeNames = new System.Collections.ArrayList();
 				for(Int32 i = 0; i < _params.ChildNodes.Count; i++)
 				{
 					// One bad parameter node is skipped so that the rest still load.
@@ -262,13 +263,17 @@ namespace SelveVia.ScavAPI.MMF
 					{
 						XmlNode paramNode	= _params.ChildNodes[i];
 						if (paramNode.NodeType != XmlNodeType.Element) continue;
-						// A repeated element name turns the value into a list. For example, two
+						// A name repeated within this node turns the value into a list. For example, two
 						// <Ext> children with "a" and "b" become a string collection of "a","b". A
-						// third one appends to that list.
+						// third one appends to that list. A value the params held before is replaced.
 						Int32 index			= _pluginParams.IndexOf(paramNode.Name);
 						if (index == -1)
 						{
 							_pluginParams.Add(paramNode.Name, paramNode.InnerText);
+						}
+						else if (!alNodeNames.Contains(paramNode.Name))
+						{
+							_pluginParams[index] = paramNode.InnerText;
 						}
 						else
 						{
@@ -286,16 +291,17 @@ namespace SelveVia.ScavAPI.MMF
 								valuesList.Add(paramNode.InnerText);
 							}
 						}
+						alNodeNames.Add(paramNode.Name);
 					}
 					catch{}
 				}
-				// Params are applied only when at least one exists. An empty set is disposed
-				// instead of replacing the plugin's params.
+				// Params are applied only when at least one exists. An empty set created here is
+				// disposed instead of replacing the plugin's params.
 				if (_pluginParams.Count > 0)
 				{
 					this.Params = _pluginParams;
 				}
-				else
+				else if (_pluginParams != this.Params)
 				{
 					_pluginParams.Dispose();
 					_pluginParams = null;
