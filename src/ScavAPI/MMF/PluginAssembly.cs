@@ -101,12 +101,13 @@ namespace SelveVia.ScavAPI.MMF
 			set
 			{
 				// Setting Params on a plugin without IPluginInitializeEx is silently ignored.
-				// Otherwise the tags are re-read, because they may depend on the new params.
+				// Otherwise the tags are rebuilt, because they may depend on the new params.
 				if (m_pInitializer != null && (m_pInitializer is IPluginInitializeEx))
 				{
 					(m_pInitializer as IPluginInitializeEx).Params = value;
 					TagInfoCollection dynamicTags = null;
-					m_Tags = (m_pInitializer as IPluginInitializeEx).Tags;
+					m_Tags = new TagInfoCollection();
+					m_Tags.Add((m_pInitializer as IPluginInitializeEx).Tags);
 					if (m_Tags != null && m_Tags.Count > 0)
 					{
 						dynamicTags = SelveVia.ScavAPI.MMF.InfoElements.InfoElementsCollection.This.GetTags(m_Tags);
