@@ -143,8 +143,8 @@ namespace SelveVia.ScavAPI.MMF
 			try
 			{
 				// A second call is a no-op once an initializer exists, so the _params passed to
-				// that call are ignored.
-				if (m_pInitializer != null) return true;
+				// that call are ignored; it reports whether the first call succeeded.
+				if (m_pInitializer != null) return this.IsInitialized;
 				// There is no break, so if several types implement IPluginInitialize, the last one
 				// in m_Types becomes the initializer.
 				for(Int32 i = 0; i < m_Types.Count; i++)
@@ -465,8 +465,14 @@ namespace SelveVia.ScavAPI.MMF
 				// A plugin that does not supply its own source factory falls back to the base
 				// factory.
 				if (sourceFactory == null) sourceFactory = new SourceFactoryBase();
-				m_Source = sourceFactory.CreateFrom(new AbstractDataSourceBase(sFileName));
-				sourceFactory.Dispose();
+				try
+				{
+					m_Source = sourceFactory.CreateFrom(new AbstractDataSourceBase(sFileName));
+				}
+				finally
+				{
+					sourceFactory.Dispose();
+				}
 				return m_Source;
 			}
 			catch{}
