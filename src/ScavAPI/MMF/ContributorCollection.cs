@@ -23,12 +23,12 @@ namespace SelveVia.ScavAPI.MMF {
 		/// <summary>
 		/// Internal, so only this assembly can add entries.
 		/// </summary>
-		internal int Add(Common.IMetadataContributor type)
+		internal int Add(Common.IMetadataContributor contributor)
 		{
-			return base.Add(((object)type));
+			return base.Add(contributor);
 		}
 
-		internal int Remove(int iIndex)
+		internal new int Remove(int iIndex)
 		{
 			// An out-of-range index removes nothing and returns the unchanged Count.
 			return ((iIndex >= 0 && iIndex < this.Count) ? base.Remove(iIndex) : this.Count);

@@ -33,9 +33,9 @@ namespace SelveVia.ScavAPI.MMF
         /// </summary>
         /// <param name="type">type to add</param>
         /// <returns>Zero-based index of type within collection if successful, -1 if not</returns>
-        public new int Add(Type type)
+        public int Add(Type type)
         {
-            // Adds only Type objects through this typed entry point, which hides the base Add.
+            // Adds only Type objects through this typed entry point.
             return base.Add(type);
         }
 
