@@ -5,7 +5,6 @@ namespace SelveVia.ScavAPI.MMF
 	using System.IO;
 	using System.Xml;
 	using System.Reflection;
-	using Info = SelveVia.Info;
 	#endregion
 	#region Assembly Using Directives
 	using SelveVia.ScavAPI.Log;
@@ -30,7 +29,7 @@ namespace SelveVia.ScavAPI.MMF
 		private IAbstractSource m_Source			= null;
 		private FileFormat m_Extensions				= new FileFormat();
 		private TagInfoCollection m_Tags			= null;
-		private Boolean m_bLock						= false;
+		private Boolean m_bDisposed					= false;
 		#endregion
 		#region Construction
 		public PluginAssembly()
@@ -108,7 +107,7 @@ namespace SelveVia.ScavAPI.MMF
 					TagInfoCollection dynamicTags = null;
 					m_Tags = new TagInfoCollection();
 					m_Tags.Add((m_pInitializer as IPluginInitializeEx).Tags);
-					if (m_Tags != null && m_Tags.Count > 0)
+					if (m_Tags.Count > 0)
 					{
 						dynamicTags = SelveVia.ScavAPI.MMF.InfoElements.InfoElementsCollection.This.GetTags(m_Tags);
 						if (dynamicTags != null && dynamicTags.Count > 0) m_Tags.Add(dynamicTags);
@@ -180,7 +179,6 @@ namespace SelveVia.ScavAPI.MMF
 							m_Tags = new TagInfoCollection();
 						}
 						m_Tags.Add(initializeEx.Tags);
-						initializeEx = null;
 						if (m_Tags != null && m_Tags.Count > 0)
 						{
 							tagsDynamic = SelveVia.ScavAPI.MMF.InfoElements.InfoElementsCollection.This.GetTags(m_Tags);
@@ -242,10 +240,6 @@ namespace SelveVia.ScavAPI.MMF
 			{
 				return false;
 			}
-			finally
-			{
-				xmlDocument = null;
-			}
 		}
 		internal Boolean LoadParams(XmlNode _params)
 		{
@@ -305,7 +299,6 @@ namespace SelveVia.ScavAPI.MMF
 				else if (_pluginParams != this.Params)
 				{
 					_pluginParams.Dispose();
-					_pluginParams = null;
 				}
 				// ExtendedConfig names a further XML file, whose Params are loaded on top of
 				// these. Its result does not affect this method's return value.
@@ -411,10 +404,10 @@ namespace SelveVia.ScavAPI.MMF
 			{
 				for(Int32 i = 0; i < m_Types.Count; i++)
 				{
-					Type type1 = m_Types[i];
-					if (type1.GetInterface(type.FullName) != null)
+					Type candidate = m_Types[i];
+					if (candidate.GetInterface(type.FullName) != null)
 					{
-						return System.Activator.CreateInstance(type1);
+						return System.Activator.CreateInstance(candidate);
 					}
 				}
 				return null;
@@ -546,7 +539,6 @@ namespace SelveVia.ScavAPI.MMF
 			if (!bMMFInternalCall)
 			{
 				lstDescriptors = PluginsCollection.This.SettingInfoElementsDescriptorPathList(descriptorPaths);
-				PluginsCollection.This.SettingInfoElementsDescriptorPathList(descriptorPaths);
 			}
 			else
 			{
@@ -666,8 +658,7 @@ namespace SelveVia.ScavAPI.MMF
 		public Boolean CanScrub(DescriptorPathList _descriptors){return this.CanScrub(null, _descriptors);}
 		public Boolean CanScrub(String sFileName, DescriptorPath _descriptorPath)
 		{
-			// Comparing against null through the cast uses DescriptorPath's own equality operator.
-			if (_descriptorPath == (DescriptorPath)null) return false;
+			if (_descriptorPath == null) return false;
 			DescriptorPathList list = new DescriptorPathList();
 			list.Add(_descriptorPath);
 			return this.CanScrub(sFileName, list);
@@ -690,7 +681,7 @@ namespace SelveVia.ScavAPI.MMF
 		public Boolean ScrubMetadata(DescriptorPathList _descriptors){return this.ScrubMetadata(null, _descriptors);}
 		public Boolean ScrubMetadata(String sFileName, DescriptorPath _descriptorPath)
 		{
-			if (_descriptorPath == (DescriptorPath)null) return false;
+			if (_descriptorPath == null) return false;
 			DescriptorPathList list = new DescriptorPathList();
 			list.Add(_descriptorPath);
 			return this.ScrubMetadata(sFileName, list);
@@ -715,13 +706,13 @@ namespace SelveVia.ScavAPI.MMF
 		{
 			try
 			{
-				PluginAssembly plaAssembly = new PluginAssembly();
-				if (plaAssembly.Load(sFileName))
+				PluginAssembly pluginAssembly = new PluginAssembly();
+				if (pluginAssembly.Load(sFileName))
 				{
-					PluginsCollection.This.Add(plaAssembly);
-					return plaAssembly;
+					PluginsCollection.This.Add(pluginAssembly);
+					return pluginAssembly;
 				}
-				plaAssembly.Dispose();
+				pluginAssembly.Dispose();
 				return null;
 			}
 			catch
@@ -736,9 +727,9 @@ namespace SelveVia.ScavAPI.MMF
 		{
 			// The flag makes Dispose run once. It also stops re-entry if PluginsCollection.Remove
 			// leads back here.
-			if (!m_bLock)
+			if (!m_bDisposed)
 			{
-				m_bLock = true;
+				m_bDisposed = true;
 				PluginsCollection.This.Remove(this);
 				Close();
 				m_Contributors.Dispose();
