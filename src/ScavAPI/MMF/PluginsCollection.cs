@@ -227,10 +227,10 @@ namespace SelveVia.ScavAPI.MMF
 		/// <returns>The new size of this collection</returns>
 		public int Add(string sFileName)
 		{
-			PluginAssembly pi = PluginAssembly.Create(sFileName);
-			if(pi != null)
+			PluginAssembly pa = PluginAssembly.Create(sFileName);
+			if(pa != null)
 			{								   
-				return Add(pi);
+				return Add(pa);
 			}
 
 			return Count;
@@ -332,10 +332,7 @@ namespace SelveVia.ScavAPI.MMF
 
 							if (item.Name == "Item")
 							{																						
-								XmlNode node = null;
-
-								node = item["Title"];
-								node = item["Path"];
+								XmlNode node = item["Path"];
 
 								if (node == null )
 									continue;
@@ -504,7 +501,7 @@ namespace SelveVia.ScavAPI.MMF
 
 #region Info Elements
 
-        internal void ParseInfoElements(ref RawSourceCollectionEx _metadata, DescriptorPathList _descriptors, DescriptorPathList _SourceDescriptors)
+        internal void ParseInfoElements(ref RawSourceCollectionEx _metadata, DescriptorPathList _descriptors, DescriptorPathList _sourceDescriptors)
         {
             if (this.InfoElements != null)
             {
@@ -546,12 +543,12 @@ namespace SelveVia.ScavAPI.MMF
                             }
                             finally
                             {
-                                if (_SourceDescriptors != null)
+                                if (_sourceDescriptors != null)
                                 {
                                     DescriptorPathList aggregated = ie.Aggregated;
                                     for (int j = 0; j < aggregated.Count; j++)
                                     {
-                                        if (_descriptors.IsExists(aggregated[j]) && !_SourceDescriptors.IsExists(aggregated[j]))
+                                        if (_descriptors.IsExists(aggregated[j]) && !_sourceDescriptors.IsExists(aggregated[j]))
                                         {
                                             _metadata.Remove(aggregated[j]);
                                         }
@@ -596,7 +593,7 @@ namespace SelveVia.ScavAPI.MMF
         internal void UpdateInfoElements(string sFileName, ref RawSourceCollectionEx _metadata, EUpdateType _type)
         {
             int pos = 0;
-            RawSourceCollectionEx processed_vi = new RawSourceCollectionEx();
+            RawSourceCollectionEx processed = new RawSourceCollectionEx();
 
             while (pos < _metadata.Count)
             {
@@ -607,11 +604,11 @@ namespace SelveVia.ScavAPI.MMF
                     int index = rse.Properties.IndexOf("IsVirtual");
                     if (index != -1)
                     {
-                        DescriptorPath td = rse.DescriptorPath;
-                        if (td == null)
-                            td = DescriptorPath.Create(rse.MetadataGroup, rse.MetadataNamespace, rse.Term);
+                        DescriptorPath descriptorPath = rse.DescriptorPath;
+                        if (descriptorPath == null)
+                            descriptorPath = DescriptorPath.Create(rse.MetadataGroup, rse.MetadataNamespace, rse.Term);
 
-                        MMF.InfoElements.InfoElement ie = this.InfoElements[td];
+                        MMF.InfoElements.InfoElement ie = this.InfoElements[descriptorPath];
                         if (ie != null)
                         {
                             DescriptorPathList aggregated = ie.Aggregated;
@@ -623,12 +620,12 @@ namespace SelveVia.ScavAPI.MMF
                                 {
                                     if (!dataset.IsExists(aggregated[j]))
                                     {
-                                        Tags.TagInfoCollection ti = this.Tags;
-                                        int iIndex = ti.IndexOf( aggregated[j] );
+                                        TagInfoCollection tags = this.Tags;
+                                        int iIndex = tags.IndexOf( aggregated[j] );
                                         if(iIndex != -1)
                                         {
                                             RawSourceElementEx temp = new RawSourceElementEx();
-                                            ti[iIndex].ToRawSourceElement(temp);
+                                            tags[iIndex].ToRawSourceElement(temp);
                                             dataset.Add(temp);
                                         }
                                         else
@@ -654,7 +651,7 @@ namespace SelveVia.ScavAPI.MMF
                                 {
                                     if (((RawSourceElementEx)dataset[j]).CurrentType != EType.Undefined)
                                     {
-                                        processed_vi.Add(dataset[j]);
+                                        processed.Add(dataset[j]);
                                     }
                                 }
                             }
@@ -668,9 +665,9 @@ namespace SelveVia.ScavAPI.MMF
                 pos++;
             }
 
-            for (int i = 0; i < processed_vi.Count; i++)
+            for (int i = 0; i < processed.Count; i++)
             {
-                _metadata.Add(processed_vi[i]);
+                _metadata.Add(processed[i]);
             }
         }
 
@@ -736,10 +733,10 @@ namespace SelveVia.ScavAPI.MMF
             if (_descriptorPath == null)
                 return false;
 
-            DescriptorPathList _final = new DescriptorPathList();
-            _final.Add(_descriptorPath);
+            DescriptorPathList list = new DescriptorPathList();
+            list.Add(_descriptorPath);
 
-            return CanScrub(sFileName, _final);
+            return CanScrub(sFileName, list);
         }
 
         /// <summary>
@@ -792,10 +789,10 @@ namespace SelveVia.ScavAPI.MMF
             if (_descriptorPath == null)
                 return false;
 
-            DescriptorPathList _final = new DescriptorPathList();
-            _final.Add(_descriptorPath);
+            DescriptorPathList list = new DescriptorPathList();
+            list.Add(_descriptorPath);
 
-            return ScrubMetadata(sFileName, _final);
+            return ScrubMetadata(sFileName, list);
         }
 
         /// <summary>
@@ -808,14 +805,14 @@ namespace SelveVia.ScavAPI.MMF
         {
             PluginAssembly[] pas = GetListOfAcceptablePlugins(sFileName);
 
-            bool _final = false;
+            bool success = false;
 
             for (int i = 0; i < pas.Length; i++)
             {
-                _final = pas[i].ScrubMetadata(sFileName, _descriptors) || _final;
+                success = pas[i].ScrubMetadata(sFileName, _descriptors) || success;
             }
 
-            return _final;
+            return success;
         }
 #endregion Scrubbing
 
