@@ -53,7 +53,7 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
         }
 
         /// <summary>
-        /// Read-only controller index
+        /// Read-only info element index
         /// </summary>
         public InfoElement this[int iIndex]
         {
@@ -69,7 +69,7 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
         }
 
         /// <summary>
-        /// Read-only controller descriptor path
+        /// Read-only info element by descriptor path
         /// </summary>
         public InfoElement this[DescriptorPath descriptorPath]
         {
@@ -79,9 +79,9 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
                 // paths may accept it, list order decides which one is returned.
                 for(int i=0; i<m_alObjects.Count; i++)
                 {
-                    InfoElement ptElement = (InfoElement)m_alObjects[i];
-                    if(ptElement.DescriptorPath.IsValid(descriptorPath))
-                        return ptElement;
+                    InfoElement element = (InfoElement)m_alObjects[i];
+                    if(element.DescriptorPath.IsValid(descriptorPath))
+                        return element;
                 }
                 return null;
             }
@@ -140,8 +140,8 @@ namespace SelveVia.ScavAPI.MMF.InfoElements
             // that indexer returns non-null.
             for(int i=0; i<m_alObjects.Count; i++)
             {
-                InfoElement ptElement = (InfoElement)m_alObjects[i];
-                if(ptElement.DescriptorPath.IsValid(descriptorPath))
+                InfoElement element = (InfoElement)m_alObjects[i];
+                if(element.DescriptorPath.IsValid(descriptorPath))
                     return true;
             }
             return false;
