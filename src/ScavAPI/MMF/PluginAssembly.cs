@@ -525,7 +525,7 @@ namespace SelveVia.ScavAPI.MMF
 		public RawSourceCollectionEx ParseMetadata(DescriptorPathList descriptorPaths, EReturnedItemsType ReturnedItemsType){return this.ParseMetadata(null, descriptorPaths, ReturnedItemsType);}
 		public RawSourceCollectionEx ParseMetadata(String sFileName){return this.ParseMetadata(sFileName, DescriptorPathList.CreateList());}
 		public RawSourceCollectionEx ParseMetadata(String sFileName, String[] descriptorPaths){return this.ParseMetadata(sFileName, new DescriptorPathList(descriptorPaths));}
-		public RawSourceCollectionEx ParseMetadata(String sFileName, DescriptorPathList descriptorPaths){return this.ParseMetadata(sFileName, descriptorPaths, default(EReturnedItemsType));}
+		public RawSourceCollectionEx ParseMetadata(String sFileName, DescriptorPathList descriptorPaths){return this.ParseMetadata(sFileName, descriptorPaths, EReturnedItemsType.RETURN_TYPE_PARSED_ONLY);}
 		public RawSourceCollectionEx ParseMetadata(String sFileName, String[] descriptorPaths, EReturnedItemsType ReturnedItemsType){return this.ParseMetadata(sFileName, new DescriptorPathList(descriptorPaths), ReturnedItemsType);}
 		public RawSourceCollectionEx ParseMetadata(String sFileName, DescriptorPathList descriptorPaths, EReturnedItemsType ReturnedItemsType){return this.ParseMetadata(false, sFileName, descriptorPaths, ReturnedItemsType);} 
 		/// <summary>
@@ -601,7 +601,7 @@ namespace SelveVia.ScavAPI.MMF
 		}
 		public Boolean UpdateMetadata(RawSourceCollectionEx metadata){return this.UpdateMetadata(null, metadata);}
 		public Boolean UpdateMetadata(RawSourceCollectionEx metadata, EUpdateType updatetype){return this.UpdateMetadata(null, metadata, updatetype);}
-		public Boolean UpdateMetadata(String sFileName, RawSourceCollectionEx metadata){return this.UpdateMetadata(sFileName, metadata, default(EUpdateType));}
+		public Boolean UpdateMetadata(String sFileName, RawSourceCollectionEx metadata){return this.UpdateMetadata(sFileName, metadata, EUpdateType.UPDATE_ALL);}
 		public Boolean UpdateMetadata(String sFileName, RawSourceCollectionEx metadata, EUpdateType updatetype)
 		{
 			return UpdateMetadata(false, sFileName, metadata, updatetype);
